@@ -3,6 +3,7 @@ using System.Windows.Controls;
 
 using ValvoVia;
 using ValvoVia.Controls;
+using Telerik.Windows.Controls;
 
 namespace X410Settings;
 
@@ -95,5 +96,12 @@ public static class AppMsg
             strText, strTitle, enMsgBoxImg, MessageBoxButton.OKCancel, MessageBoxResult.Cancel);
         // Only an explicit OK returns true; Cancel or any other result returns false.
         return enReturn == MessageBoxResult.OK;
+    }
+
+    public static void ShowConfirmMessageBox(FrameworkElement OwnerCtrl, string strText, MessageBoxImage enMsgBoxImg, EventHandler<WindowClosedEventArgs> OnClosed, string strTitle = "Confirm")
+    {
+        // The same confirm box; the callback runs before this returns, DialogResult true only for OK.
+        bool bConfirmed = ShowConfirmMessageBox(OwnerCtrl, strText, enMsgBoxImg, strTitle);
+        OnClosed(OwnerCtrl, new WindowClosedEventArgs { DialogResult = bConfirmed });
     }
 }

@@ -8,9 +8,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Interop;
 using System.Windows.Documents;
 using ValvoVia;
-using ValvoVia.Resources;
 using ValvoVia.Controls;
-using ValvoVia.Utils;
 using TelsazaSdl;
 using WinRT.Interop;
 
