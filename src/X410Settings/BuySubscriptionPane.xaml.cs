@@ -39,9 +39,9 @@ namespace X410Settings
                 {
                     if (storeSku.SubscriptionInfo == null)
                         return null;
-                    // Builds "per month" for a one-unit period and "per 3months" for a three-unit
-                    // period; no space is inserted between the count and the unit name.
-                    strPeriod = string.Format("per {0}{1}{2}", storeSku.SubscriptionInfo.BillingPeriod > 1 ? storeSku.SubscriptionInfo.BillingPeriod.ToString() : "",
+                    // Builds "per month" for a one-unit period and "per 3 months" for a three-unit
+                    // period.
+                    strPeriod = string.Format("per {0}{1}{2}", storeSku.SubscriptionInfo.BillingPeriod > 1 ? storeSku.SubscriptionInfo.BillingPeriod.ToString() + " " : "",
                         storeSku.SubscriptionInfo.BillingPeriodUnit.ToString().ToLowerInvariant(),
                         storeSku.SubscriptionInfo.BillingPeriod > 1 ? "s" : "");
                 }

@@ -75,7 +75,7 @@ namespace X410Settings
 			dlgRoot.ShowBusyIndicator(true);
 			try
 			{
-				await LicenseKeyHelper.ApplyLicenseAsync(strUserId, strLicenseId,
+				enBlobType = await LicenseKeyHelper.ApplyLicenseAsync(strUserId, strLicenseId,
 					strActivationCode, "X410", "5.0.0",
 					1040u);
 			}
@@ -101,7 +101,6 @@ namespace X410Settings
 				return	false;
 			}
 
-			// enBlobType is never assigned, so this always picks the saved-successfully message.
 			strErrorMsg = ((enBlobType != null) &&
 				(enBlobType.Value == IChLicenseKey.EnumBlobType.LicenseActivationCode)) ?
 				AppMsg.LicenseKey_DownloadedSuccessfully: AppMsg.LicenseKey_SavedSuccessfully;
