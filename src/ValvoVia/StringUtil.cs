@@ -742,7 +742,7 @@ static class StringUtil
 		{
 			for (int idx = 0; idx < section.Length; idx++)
 			{
-				if (ulong.TryParse(section[idx], out ipValue))
+				if (ulong.TryParse(section[idx], out ipValue) && ipValue <= byte.MaxValue)
 				{
 					big <<= 8;
 					big |= (byte)ipValue;
