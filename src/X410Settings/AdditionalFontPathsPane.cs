@@ -206,14 +206,19 @@ namespace X410Settings
                             if (contextMenu != null)
                             {
                                 // Placement and target are set only to open the menu under the
-                                // selected row by keyboard, then put back so right-click menus
-                                // still open at the mouse.
+                                // selected row by keyboard, then put back once it closes so
+                                // right-click menus still open at the mouse.
                                 PlacementMode oldPlacementMode = contextMenu.Placement;
                                 contextMenu.Placement = PlacementMode.Bottom;
                                 contextMenu.PlacementTarget = selectedItem;
+                                void RestorePlacement(object sender, RoutedEventArgs args)
+                                {
+                                    contextMenu.Closed -= RestorePlacement;
+                                    contextMenu.Placement = oldPlacementMode;
+                                    contextMenu.PlacementTarget = null;
+                                }
+                                contextMenu.Closed += RestorePlacement;
                                 contextMenu.IsOpen = true;
-                                contextMenu.Placement = oldPlacementMode;
-                                contextMenu.PlacementTarget = null;
                             }
                         }
                         e.Handled = true;
@@ -357,6 +362,8 @@ namespace X410Settings
                     // Recorded after removal because the removal raises the collection change
                     // handler; only the most recent delete can be undone.
                     m_ListBoxStates.SetLastDeletedItem(iDelIndex, strDelItem);
+                    // The removal can shift the selected item's index with no selection change.
+                    m_ListBoxStates.Update();
                 }
             }
         }

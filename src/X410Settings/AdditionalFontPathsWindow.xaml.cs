@@ -75,15 +75,20 @@ namespace X410Settings
                             if (contextMenu != null)
                             {
                                 // The menu is shown below the selected item for the keyboard, then
-                                // placement and target are restored so a later right-click opens
-                                // at the usual place. The resource is x:Shared="False", so each
-                                // item has its own menu instance.
+                                // placement and target are restored once it closes so a later
+                                // right-click opens at the usual place. The resource is
+                                // x:Shared="False", so each item has its own menu instance.
                                 var oldPlacement = contextMenu.Placement;
                                 contextMenu.Placement = System.Windows.Controls.Primitives.PlacementMode.Bottom;
                                 contextMenu.PlacementTarget = listBoxItem;
+                                void RestorePlacement(object sender, RoutedEventArgs args)
+                                {
+                                    contextMenu.Closed -= RestorePlacement;
+                                    contextMenu.Placement = oldPlacement;
+                                    contextMenu.PlacementTarget = null;
+                                }
+                                contextMenu.Closed += RestorePlacement;
                                 contextMenu.IsOpen = true;
-                                contextMenu.Placement = oldPlacement;
-                                contextMenu.PlacementTarget = null;
                             }
                         }
                         e.Handled = true;
@@ -328,8 +333,10 @@ namespace X410Settings
                 SyncFocusToSelectedPathItem();
 
                 // The record is set after RemoveAt because a Remove change does not clear it, and
-                // an Add change would.
+                // an Add change would. The removal can also shift the selected item's index with
+                // no selection change, so the button states are refreshed.
                 m_ListBoxStates.SetLastDeletedItem(iSelectedIndex, StrSelectedPath);
+                m_ListBoxStates.Update();
             }
         }
 
