@@ -708,7 +708,7 @@ static class StringUtil
 
 		strParam = strSource.Substring(iStartIdx, iEndIdx - iStartIdx);
 
-		return (int)(iEndIdx + 1); // skip the end separator
+		return iEndIdx + 1; // skip the end separator
 	}
 
 	// -----------------------------------------------------------------------------

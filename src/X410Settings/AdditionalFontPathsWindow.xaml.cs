@@ -239,7 +239,7 @@ namespace X410Settings
             {
                 var StrPath = dialog.FileName;
                 // An empty result from the dialog is ignored even when it reports success.
-                if (string.IsNullOrEmpty(StrPath) == true)
+                if (string.IsNullOrEmpty(StrPath))
                 {
                     return;
                 }
@@ -342,7 +342,7 @@ namespace X410Settings
 
         private void RestoreLastDeletedItem()
         {
-            if (m_ListBoxStates.RestoreLastDeletedItem() == true)
+            if (m_ListBoxStates.RestoreLastDeletedItem())
             {
                 SyncFocusToSelectedPathItem();
             }
@@ -367,7 +367,7 @@ namespace X410Settings
 
         private void OpenInFileExplorer_MenuClick(object sender, RadRoutedEventArgs e)
         {
-            if (GetSelectedFolderPath(out string StrFolderPath) == true)
+            if (GetSelectedFolderPath(out string StrFolderPath))
             {
                 try
                 {
@@ -375,21 +375,21 @@ namespace X410Settings
                 }
                 catch (Exception ex)
                 {
-                    var CTRL_MessageBoxContent = StrFolderPath;
+                    var StrMessage = StrFolderPath;
                     // The path is always shown, and the exception text goes first when there is
                     // any.
-                    if (!string.IsNullOrEmpty(ex.Message) == true)
+                    if (!string.IsNullOrEmpty(ex.Message))
                     {
-                        CTRL_MessageBoxContent = ex.Message + "\n" + StrFolderPath;
+                        StrMessage = ex.Message + "\n" + StrFolderPath;
                     }
-                    AppMsg.ShowAlertMessageBox(this, CTRL_MessageBoxContent, MessageBoxImage.Error);
+                    AppMsg.ShowAlertMessageBox(this, StrMessage, MessageBoxImage.Error);
                 }
             }
         }
 
         private void CopyToClipboard_MenuClick(object sender, RadRoutedEventArgs e)
         {
-            if (GetSelectedFolderPath(out string StrFolderPath) == true)
+            if (GetSelectedFolderPath(out string StrFolderPath))
             {
                 System.Windows.Clipboard.SetText(StrFolderPath, TextDataFormat.UnicodeText);
             }
@@ -397,7 +397,7 @@ namespace X410Settings
 
         private void CreateNewFontListingFiles_MenuClick(object sender, RadRoutedEventArgs e)
         {
-            if (GetSelectedFolderPath(out string StrFolderPath) == true)
+            if (GetSelectedFolderPath(out string StrFolderPath))
             {
                 try
                 {
@@ -405,28 +405,28 @@ namespace X410Settings
                     // If the first delete throws, the second is not tried and the failure message
                     // is shown.
                     var StrFontIndex_ScalableFonts_FILE_PATH = System.IO.Path.Combine(StrFolderPath, "fonts.scale");
-                    if (System.IO.File.Exists(StrFontIndex_ScalableFonts_FILE_PATH) == true)
+                    if (System.IO.File.Exists(StrFontIndex_ScalableFonts_FILE_PATH))
                     {
                         System.IO.File.Delete(StrFontIndex_ScalableFonts_FILE_PATH);
                     }
 
                     var StrFontIndex_BitmapAndOtherFonts_FILE_PATH = System.IO.Path.Combine(StrFolderPath, "fonts.dir");
-                    if (System.IO.File.Exists(StrFontIndex_BitmapAndOtherFonts_FILE_PATH) == true)
+                    if (System.IO.File.Exists(StrFontIndex_BitmapAndOtherFonts_FILE_PATH))
                     {
                         System.IO.File.Delete(StrFontIndex_BitmapAndOtherFonts_FILE_PATH);
                     }
 
-                    var CTRL_MessageBoxContent = string.Format(
+                    var StrMessage = string.Format(
                             "'{0}' and '{1}' files will be newly created the next time you restart X410.",
                             "fonts.dir", "fonts.scale");
-                    AppMsg.ShowAlertMessageBox(this, CTRL_MessageBoxContent, MessageBoxImage.Information);
+                    AppMsg.ShowAlertMessageBox(this, StrMessage, MessageBoxImage.Information);
                 }
                 catch
                 {
-                    var CTRL_MessageBoxContent = string.Format(
+                    var StrMessage = string.Format(
                             "Failed to delete '{0}' and/or '{1}' file. Please make sure X410 has the right permissions to access the folder.",
                             "fonts.dir", "fonts.scale");
-                    AppMsg.ShowAlertMessageBox(this, CTRL_MessageBoxContent, MessageBoxImage.Error);
+                    AppMsg.ShowAlertMessageBox(this, StrMessage, MessageBoxImage.Error);
                 }
             }
         }
@@ -440,7 +440,7 @@ namespace X410Settings
         {
             // The flag is cleared before Close so OnClosing does not ask to discard saved changes.
             // Saving with no edits only closes and leaves NeedToRestart false.
-            if (m_bIsModified == true)
+            if (m_bIsModified)
             {
                 App.X410Settings.SaveFontPaths(m_COLL_FontPaths);
                 // A restart is requested only after a save that had changes.

@@ -15,9 +15,8 @@ namespace ValvoVia.Controls
     {
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            if (value is Boolean)
+            if (value is bool bVal)
             {
-                bool bVal = (bool)value;
                 return bVal ? Visibility.Visible : Visibility.Collapsed;
             }
             // Not a bool,
