@@ -49,16 +49,16 @@ namespace X410Settings
                 // Only the first non-empty description line is used. It becomes the whole suffix
                 // for non-subscriptions, while for subscriptions only its text from the first '('
                 // onward is appended.
-                string[] astrDva = storeSku.Description.Split(['\r', '\n'], StringSplitOptions.RemoveEmptyEntries);
-                if (astrDva != null && astrDva.Length > 0)
+                string[] astrDescLines = storeSku.Description.Split(['\r', '\n'], StringSplitOptions.RemoveEmptyEntries);
+                if (astrDescLines != null && astrDescLines.Length > 0)
                 {
                     if (string.IsNullOrEmpty(strPeriod))
-                        strPeriod = astrDva[0];
+                        strPeriod = astrDescLines[0];
                     else
                     {
-                        int nIndex = astrDva[0].IndexOf('(');
+                        int nIndex = astrDescLines[0].IndexOf('(');
                         if (nIndex >= 0)
-                            strPeriod += " " + astrDva[0].Substring(nIndex);
+                            strPeriod += " " + astrDescLines[0].Substring(nIndex);
                     }
                 }
 
@@ -298,8 +298,7 @@ namespace X410Settings
             };
             chDialog.SetTitle("X410 Subscription", OwnerWindow, ResizeMode.CanResize);
 
-            MessageBoxResult? ret = chDialog.ShowDialog(this, MessageBoxButton.OK, MessageBoxResult.OK);
-            return ret;
+            return chDialog.ShowDialog(this, MessageBoxButton.OK, MessageBoxResult.OK);
         }
 
         /// <summary>
